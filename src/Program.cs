@@ -118,7 +118,7 @@ namespace QuadaFen
                 cmdProcess.StartInfo.RedirectStandardError = true;
                 // The flasher runs through cmd.exe rather than directly, so a missing
                 // STFlashutil.exe shows up as a cmd error line, not as a Win32Exception.
-                cmdProcess.StartInfo.FileName = "cmd.exe ";
+                cmdProcess.StartInfo.FileName = "cmd.exe";
                 cmdProcess.Start();
 
                 // The command is written to the shell's stdin, followed by "exit", so the shell
