@@ -19,7 +19,7 @@ namespace QuadaFen
         public static string LOG_INFO = "LOG.txt";
         /// <summary>
         /// Set to 1 only while polling the device after the power mode switch, so that "not
-        /// recognized" and boot status errors during that window do not count as failures.
+        /// recognized" and boot status errors during that window do not fail a single poll.
         /// </summary>
         public static int Check_device = 0;
 
@@ -193,9 +193,8 @@ namespace QuadaFen
                                 hide_flag = true;
                             }
 
-                            // These hex patterns are checked before the generic error chain. A
-                            // line that matches both chains gets its final status from the later
-                            // chain.
+                            // These hex patterns are checked before the generic error chain,
+                            // whose broad version test below leaves them their status.
                             if (strOutput.Contains("0x1 0x9 0x55"))
                             {
                                 ret_status = st_status_t.STATUS_DEVICE_BOOT_50K_MODE_ERROR;
@@ -313,7 +312,7 @@ namespace QuadaFen
                             {
                                 ret_status = st_status_t.STATUS_DEVICE_PDO_120W_ERROR;
                             }
-                            else if (strOutput.Contains("0x1 0x"))
+                            else if (strOutput.Contains("0x1 0x") && !strOutput.Contains("0x1 0x9 0x55") && !strOutput.Contains("0x1 0x5 0x10"))
                             {
                                 ret_status = st_status_t.STATUS_DEVICE_APP_DIFFERENT_VERSION;
                                 hide_flag = true;
@@ -365,7 +364,7 @@ namespace QuadaFen
                     File.WriteAllBytes(export_path + "\\MCU_FW.bin", Resources.MCU_FW);
                 }
 
-                if (!File.Exists(export_path + "\\STFlashutil.bin"))
+                if (!File.Exists(export_path + "\\STFlashutil.exe"))
                 {
                     File.WriteAllBytes(export_path + "\\STFlashutil.exe", Resources.STFlashutil);
                 }
@@ -428,7 +427,7 @@ namespace QuadaFen
                 
                 // Branches on the first BOOT_STATUS result. A different version starts the power
                 // mode switch. No response is treated as already being in the bootloader, so the
-                // run skips straight to the erase stage.
+                // run skips straight to the erase stage. An answer without any status fails.
                 if (update_process == st_update_process_t.PROCESS_BOOT_MODE)
                     {
                     if (ret == st_status_t.STATUS_DEVICE_APP_LATEST_VERSION)
@@ -447,6 +446,10 @@ namespace QuadaFen
                             // The error is cleared here because the next stages check ret for
                             // success.
                             ret = st_status_t.STATUS_SUCCESS;
+                        }
+                        else if (ret == st_status_t.STATUS_SUCCESS)     //no status at all
+                        {
+                            ret = st_status_t.STATUS_UNDEFINE_ERROR;
                         }
 
                     }
@@ -483,6 +486,11 @@ namespace QuadaFen
                                     }
                                     System.Threading.Thread.Sleep(1000);
                                 }
+                            // No poll found the device, yet its masked errors leave ret at success.
+                            if (update_process != st_update_process_t.PROCESS_APP_MODE && ret == st_status_t.STATUS_SUCCESS)
+                            {
+                                ret = st_status_t.STATUS_DEVICE_NOT_RECEGNIZED_ERROR;
+                            }
                             // Reset so that later commands report "not recognized" and boot status
                             // errors normally again.
                             Check_device = 0;

@@ -37,10 +37,11 @@ namespace QuadaFen.Tests
         }
 
         /// <summary>
-        /// Runs the program with the stand-ins first on PATH (unless left out) and the dock named
-        /// by DOCK_DIR (unless left out); the program's own temp folder goes into the test folder.
+        /// Runs the program with the stand-ins first on PATH (unless left out; without mono, PATH
+        /// holds them alone) and the dock named by DOCK_DIR (unless left out); the program's own
+        /// temp folder goes into the test folder.
         /// </summary>
-        int Run(out string console, bool with_cmd = true, bool with_dock = true)
+        int Run(out string console, bool with_cmd = true, bool with_dock = true, bool with_mono = true)
         {
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QuadaFen.exe") + "\"");
             info.UseShellExecute = false;
@@ -50,7 +51,7 @@ namespace QuadaFen.Tests
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             if (with_cmd)
             {
-                info.EnvironmentVariables["PATH"] = Path.Combine(root, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH");
+                info.EnvironmentVariables["PATH"] = Path.Combine(root, "stubs") + (with_mono ? ":" + Environment.GetEnvironmentVariable("PATH") : "");
             }
             if (with_dock)
             {
@@ -117,6 +118,41 @@ namespace QuadaFen.Tests
             Assert.DoesNotContain("Enter Update Mode", console);
             Assert.Contains("Update Successful", console);
             AssertFlashed();
+        }
+
+        [Fact]
+        public void DockInUnsupportedModeIsLeftAlone()
+        {
+            // Reported as "0x1 0x9 0x55", the bootloader's 50K mode.
+            byte[] app = { 0x09, 0x55 };
+            File.WriteAllBytes(Path.Combine(dock, "app.bin"), app);
+
+            Assert.Equal(17, Run(out string console));
+            Assert.Contains("Error:STATUS_DEVICE_BOOT_50K_MODE_ERROR", Result());
+            Assert.Equal(app, File.ReadAllBytes(Path.Combine(dock, "app.bin")));
+        }
+
+        [Fact]
+        public void DockLostAtPowerModeSwitchFails()
+        {
+            File.WriteAllBytes(Path.Combine(dock, "app.bin"), new byte[] { 0x00, 0x28 });
+            File.WriteAllText(Path.Combine(dock, "unplug"), "");
+
+            Assert.Equal(6, Run(out string console));
+            Assert.Contains("Enter Update Mode", console);
+            Assert.Contains("The firmware has failed in the update process.", console);
+            Assert.Contains("Error Code:6", Result());
+        }
+
+        [Fact]
+        public void FlasherThatDoesNotRunFails()
+        {
+            File.WriteAllBytes(Path.Combine(dock, "app.bin"), new byte[] { 0x00, 0x28 });
+
+            // The command processor prints only its own "mono: not found" error.
+            Assert.Equal(1, Run(out string console, with_mono: false));
+            Assert.DoesNotContain("Update Successful", console);
+            Assert.Contains("Result:fail", Result());
         }
 
         [Fact]

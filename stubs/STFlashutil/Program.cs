@@ -1,6 +1,7 @@
 // Stand-in for the maker's flasher STFlashutil.exe and the dock that it drives over USB, so that
 // QuadaFen can run here. The dock is the folder named by DOCK_DIR: its file "mode" holds app or
-// boot (absent means app) and app.bin is the application image that the dock runs.
+// boot (absent means app) and app.bin is the application image that the dock runs. A dock that
+// holds a file "unplug" drops off for good at the power mode switch: its folder is removed.
 using System;
 using System.IO;
 
@@ -46,6 +47,10 @@ namespace STFlashutil
                     Console.WriteLine("0x1 0x" + app[0].ToString("x") + " 0x" + app[1].ToString("x"));
                     break;
                 case "PDO_96W":
+                    if (File.Exists(Path.Combine(dock, "unplug")))
+                    {
+                        Directory.Delete(dock, true);
+                    }
                     Console.WriteLine("Set PDO 96w");
                     break;
                 case "BOOT_JUMP":
