@@ -107,8 +107,6 @@ namespace QuadaFen
             try
             {
                 // Start the child process.
-                string cmd_tmp = exe + cmd;
-
                 cmdProcess.StartInfo.UseShellExecute = false;
                 cmdProcess.StartInfo.CreateNoWindow = false;
                 cmdProcess.StartInfo.WorkingDirectory = working_path;
@@ -123,7 +121,7 @@ namespace QuadaFen
 
                 // The command is written to the shell's stdin, followed by "exit", so the shell
                 // ends and stdout reaches EndOfStream after the flasher finishes.
-                cmdProcess.StandardInput.WriteLine(cmd_tmp);
+                cmdProcess.StandardInput.WriteLine(exe + cmd);
                 cmdProcess.StandardInput.AutoFlush = true;
                 cmdProcess.StandardInput.WriteLine("exit");
 
@@ -472,7 +470,7 @@ namespace QuadaFen
                                 // Up to 15 attempts, one second apart, so the device gets about 15
                                 // seconds to reappear after the power mode switch before the
                                 // update gives up.
-                                for (int i = 0; i <= (15-1); i++)
+                                for (int i = 0; i < 15; i++)
                                 {
                                     cmd = "BOOT_STATUS_SP";    //STFlashutil.exe BOOT_STATUS_SP
 
