@@ -23,7 +23,7 @@ namespace QuadaFen
         /// </summary>
         public static int Check_device = 0;
 
-        public static string TITTLE = "FlashUtility_v1.0.9";
+        public static string TITLE = "FlashUtility_v1.0.9";
 
         public const int ERROR_FILE_NOT_FOUND = 2;
         public const int ERROR_ACCESS_DENIED = 5;
@@ -126,14 +126,14 @@ namespace QuadaFen
                 cmdProcess.StandardInput.WriteLine("exit");
 
                 //Display cmd window's information
-                StreamReader sr1 = cmdProcess.StandardOutput;
-                string strOutput = sr1.ReadLine();
+                StreamReader outputReader = cmdProcess.StandardOutput;
+                string strOutput = outputReader.ReadLine();
                 // A relative path, so the log is appended in the current directory, not in
                 // working_path; every raw line is kept there, even when it is hidden from the
                 // console.
                 using (StreamWriter writer = new StreamWriter("log.txt", true))
                 {
-                    while (!sr1.EndOfStream)
+                    while (!outputReader.EndOfStream)
                     {
                         writer.WriteLine(strOutput);
 
@@ -321,10 +321,10 @@ namespace QuadaFen
                                 Console.WriteLine(strOutput);
                             }
                         }
-                        strOutput = sr1.ReadLine();
+                        strOutput = outputReader.ReadLine();
                     }
                 }
-                sr1.Close();
+                outputReader.Close();
 
                 cmdProcess.WaitForExit();
                 cmdProcess.Close();
@@ -394,7 +394,7 @@ namespace QuadaFen
         /// </summary>
         static int Main(string[] args)
         {
-            Console.Title = TITTLE;
+            Console.Title = TITLE;
             Console.Write("\n\nWARNING: Please do not remove USB connection of SimPro Dock 2 to avoid updating failure or malfunction!\n\n");  // 警告 : 請勿移除 SimPro Dock 2 之 USB 連線，以避免更新失敗。
 
             // A timestamp down to milliseconds is appended so that each run unpacks into its own
@@ -407,7 +407,7 @@ namespace QuadaFen
             st_export_files(working_path);
             Check_device = 0;
 
-            Program test = new Program();
+            Program program = new Program();
             string cmd;
             string exe = "STFlashutil.exe ";
             st_status_t ret = st_status_t.STATUS_SUCCESS;
@@ -415,7 +415,7 @@ namespace QuadaFen
 
             #region //Get boot status
             cmd = "BOOT_STATUS";            //STFlashutil.exe BOOT_STATUS
-            ret = test.st_run_cmd(exe, cmd);
+            ret = program.st_run_cmd(exe, cmd);
             #endregion
 
             Console.WriteLine("*****************************************************");
@@ -456,7 +456,7 @@ namespace QuadaFen
                     if (update_process == st_update_process_t.PROCESS_PDO_96W)
                     {
                         cmd = "PDO_96W";   //STFlashutil.exe PDO_96W
-                        ret = test.st_run_cmd(exe, cmd);
+                        ret = program.st_run_cmd(exe, cmd);
 
                         Console.WriteLine("Enter Update Mode");  //進入更新模式
                         System.Threading.Thread.Sleep(100);
@@ -474,7 +474,7 @@ namespace QuadaFen
                                 {
                                     cmd = "BOOT_STATUS_SP";    //STFlashutil.exe BOOT_STATUS_SP
 
-                                    ret = test.st_run_cmd(exe, cmd);
+                                    ret = program.st_run_cmd(exe, cmd);
 
                                     if (ret == st_status_t.STATUS_DEVICE_APP_DIFFERENT_VERSION)
                                     {
@@ -500,7 +500,7 @@ namespace QuadaFen
             {
                 //JUMP_BOOT
                 cmd = "BOOT_JUMP";   //STFlashutil.exe BOOT_JUMP
-                ret = test.st_run_cmd(exe, cmd);
+                ret = program.st_run_cmd(exe, cmd);
                 // The pause gives the device time to switch into the bootloader before the erase
                 // command is sent.
                 System.Threading.Thread.Sleep(1000);
@@ -517,7 +517,7 @@ namespace QuadaFen
             {
                 #region //Erase APP 128kb
                 cmd = "APP_ERASE"; //STFlashutil.exe APP_ERASE
-                ret = test.st_run_cmd(exe, cmd);
+                ret = program.st_run_cmd(exe, cmd);
                 System.Threading.Thread.Sleep(1000);
 
                 if (ret == st_status_t.STATUS_SUCCESS)
@@ -535,7 +535,7 @@ namespace QuadaFen
                 // Printed here because the flasher's own "Update APP" line is hidden in
                 // st_run_cmd.
                 Console.WriteLine("Update APP");
-                ret = test.st_run_cmd(exe, cmd);
+                ret = program.st_run_cmd(exe, cmd);
                 System.Threading.Thread.Sleep(1000);
 
                 if (ret == st_status_t.STATUS_SUCCESS)
@@ -550,7 +550,7 @@ namespace QuadaFen
 
                 #region //Reboot deivce
                 cmd = "DEVICE_REBOOT";
-                ret = test.st_run_cmd(exe, cmd);
+                ret = program.st_run_cmd(exe, cmd);
                 System.Threading.Thread.Sleep(1000);
 
                 if (ret == st_status_t.STATUS_SUCCESS)
